@@ -1,0 +1,40 @@
+using Effect;
+using UnityEngine;
+
+public class LandShock : MonoBehaviour
+{
+	public GameObject CollisionEffect;
+
+	private Transform canvasTransform;
+
+	private void Start()
+	{
+		this.canvasTransform = SingleMono<Creater>.Instance.canvas.transform;
+	}
+
+	private void OnCollisionEnter2D(Collision2D collision)
+	{
+		string tag = collision.gameObject.tag;
+		if (tag != null)
+		{
+			if (tag == "Ball")
+			{
+				Ball ball = collision.gameObject.GetComponent<Ball>();
+				// Deals a tenth of the number, truncated. A 25 deals 2; anything under 10 deals
+				// nothing.
+				int num = (int)((float)ball.Number * 0.1f);
+				if (num > 0)
+				{
+					ball.Damage(num);
+				}
+				// Vertical shake, plus an impact effect at the first contact point, parented to
+				// the canvas.
+				SingleMono<ShockManager>.Instance.Excute(true);
+				GameObject gameObject = Object.Instantiate<GameObject>(this.CollisionEffect);
+				gameObject.transform.SetParent(this.canvasTransform);
+				gameObject.transform.position = collision.contacts[0].point;
+				gameObject.gameObject.SetActive(true);
+			}
+		}
+	}
+}
