@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using MHelper;
 
 public class D_Menu : MonoBehaviour
 {
@@ -135,7 +134,7 @@ public class D_Menu : MonoBehaviour
     void Update()
     {
         //非游戏状态再开始
-        if (GameManager.Instance.programRunMode == GameManager.ProgramRunMode.In_Game)
+        if (GameManager.Instance.programRunMode == GameManager.ProgramRunMode.Game)
         {
             return;
         }
@@ -143,12 +142,12 @@ public class D_Menu : MonoBehaviour
     }
     public void DevelopFireSpeed_ByAds()
     {
-        // In development mode the reward is given directly, and the ad is still requested
-        // afterwards, so both paths can award the upgrade.
+        // In development mode the reward is given directly, with no ad.
         if (GameManager.Instance.programRunMode == GameManager.ProgramRunMode.Game_Development)
         {
             DevelopFireSpeed_(true);
             adsCd = 0;
+            return;
         }
         TJAds.Param param = new TJAds.Param();
         param.cbi.Add(TJ.DevKit.EventType.发放奖励, new System.Action(() =>
@@ -193,6 +192,7 @@ public class D_Menu : MonoBehaviour
         {
             DevelopFireDamage_(true);
             adsCd = 0;
+            return;
         }
 
         TJAds.Param param = new TJAds.Param();
@@ -231,6 +231,7 @@ public class D_Menu : MonoBehaviour
         {
             DevelopMoneyP_(true);
             adsCd = 0;
+            return;
         }
         TJAds.Param param = new TJAds.Param();
         param.cbi.Add(TJ.DevKit.EventType.发放奖励, new System.Action(() =>
@@ -269,6 +270,7 @@ public class D_Menu : MonoBehaviour
         {
             DevelopOffLineMoneyP_(true);
             adsCd = 0;
+            return;
         }
 
         TJAds.Param param = new TJAds.Param();
@@ -319,7 +321,7 @@ public class D_Menu : MonoBehaviour
     public GameObject adsNotReady;
     private IEnumerator Start()
     {
-        if (GameManager.Instance.programRunMode == GameManager.ProgramRunMode.In_Game)
+        if (GameManager.Instance.programRunMode == GameManager.ProgramRunMode.Game)
         {
             foreach (var item in AdsButtons)
             {

@@ -457,6 +457,7 @@ public class GameManager : SingleMonoDontDestroyOnLoad<GameManager>
 		else
 		{
 			this.developData.GameLevel++;
+			this.ToGameLvUp();
 		}
 		this.SaveData(true);
 		if (this.developData.randomSkin)

@@ -73,6 +73,12 @@ public partial class GameMenu : SingleMono<GameMenu>
     public void OnGameReady()
     {
         animator.SetTrigger("ToReady");
+        if (needShowMarking)
+        {
+            needShowMarking = false;
+            NewPlayerMarking.SetActive(true);
+        }
+        NewPlayerHelp.SetActive(SingleMono<GameManager>.Instance.developData.gamePlayCount == 0);
         // Adds 1 each time the ready screen opens while the count is exactly 2.
         if(SingleMono<GameManager>.Instance.developData.gamePlayCount == 2)
         {

@@ -9,8 +9,8 @@ public class SpeedLimit : MonoBehaviour
 
 
     /// <summary>
-    /// Ball speed is measured as a fraction of screen height, but the replacement speed is scaled
-    /// by SizeHelper.OneLength instead.
+    /// Ball speed is measured in SizeHelper.OneLength units, the same units as the replacement
+    /// speed.
     /// </summary>
     private void OnCollisionEnter2D(Collision2D collision)
     {
@@ -18,7 +18,7 @@ public class SpeedLimit : MonoBehaviour
         {
             case "Ball":
                 var b = collision.gameObject.GetComponent<Rigidbody2D>();
-                var sc = b.velocity.magnitude / Screen.height;
+                var sc = b.velocity.magnitude / SizeHelper.OneLength;
                 // When both limits are on, the max check runs last and sees the velocity already
                 // adjusted by the min check.
                 if (limitMin)

@@ -2,7 +2,7 @@ using UnityEngine;
 
 namespace Effect
 {
-	public class Smoke : MonoBehaviour
+	public class Smoke : EffectBase
 	{
 		public GameObject BlockPrefab;
 
