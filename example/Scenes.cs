@@ -103,7 +103,7 @@ public static class Scenes
         creater.hardInfos = new[]
         {
             new Creater.HardInfo { HardLevel = 0, FinishHpFixed = 30, createStrs = new[] { 3, 1 }, HpA = new Vector3(3, 1), HpB = new Vector3(7, 2), SizeAllMaxInGame = new Vector3(2, 0.2f), CreateDelta = 2f },
-            new Creater.HardInfo { HardLevel = 5, FinishHpFixed = 30, createStrs = new[] { 1, 1 }, HpA = new Vector3(5, 2), HpB = new Vector3(10, 3), SizeAllMaxInGame = new Vector3(3, 0.2f), CreateDelta = 1.5f },
+            new Creater.HardInfo { HardLevel = 5, FinishHpFixed = 40, createStrs = new[] { 1, 1 }, HpA = new Vector3(5, 2), HpB = new Vector3(10, 3), SizeAllMaxInGame = new Vector3(3, 0.2f), CreateDelta = 1.5f },
         };
         creater.LA = Obj("LA", creater.transform, 80, 950).transform;
         creater.LB = Obj("LB", creater.transform, 80, 1100).transform;

@@ -54,6 +54,7 @@ public sealed class Game : IDisposable
     public static GameManager.DevelopStr Data => GameManager.Instance.developData;
     public static GameManager.GameState State => GameManager.Instance.gameState;
     public static string Text(string path) => Commands.Find(path).GetComponent<Text>().text;
+    public static int Count(string name) => Commands.Objects().Count(o => o.name == name && o.activeInHierarchy);
     public static bool Shown(string path) => Commands.Find(path)?.activeInHierarchy == true;
 
     /// <summary>Coins as a save would hold them, loaded by the next start.</summary>
@@ -95,6 +96,13 @@ public sealed class Game : IDisposable
             Engine.Step();
         }
         Do("release");
+    }
+
+    /// <summary>Frames pass until the craft is hit and the revive panel opens.</summary>
+    public static void UntilHit()
+    {
+        for (int i = 0; i < 60 * 30 && !ReliveArea.Instance.gameObject.activeSelf; i++) Engine.Step();
+        Assert.True(ReliveArea.Instance.gameObject.activeSelf);
     }
 
     public void Dispose()

@@ -11,15 +11,6 @@ using Mode = GameManager.ProgramRunMode;
 /// <summary>One test a job of ../shared/jobs.md, through the start's scenes and commands.</summary>
 public class Jobs
 {
-    static int Count(string name) => Commands.Objects().Count(o => o.name == name && o.activeInHierarchy);
-
-    /// <summary>Frames pass until the craft is hit and the revive panel opens.</summary>
-    static void UntilHit()
-    {
-        for (int i = 0; i < 60 * 30 && !ReliveArea.Instance.gameObject.activeSelf; i++) Engine.Step();
-        Assert.True(ReliveArea.Instance.gameObject.activeSelf);
-    }
-
     [Fact]
     public void J1_StartAndReadyScreen()
     {
