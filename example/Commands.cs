@@ -13,8 +13,26 @@ using UnityEngine.UI;
 /// </summary>
 public static class Commands
 {
-    /// <summary>Runs one command; false when the program should end.</summary>
+    /// <summary>Runs one command; false when the program should end. A script's exception is logged, as the engine does.</summary>
     public static bool Run(string line, TextWriter output)
+    {
+        try
+        {
+            return Execute(line, output);
+        }
+        catch (FormatException)
+        {
+            output.WriteLine("not a number: " + line.Trim());
+            return true;
+        }
+        catch (Exception e)
+        {
+            Engine.Report(e);
+            return true;
+        }
+    }
+
+    static bool Execute(string line, TextWriter output)
     {
         var words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0) return true;

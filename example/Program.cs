@@ -9,7 +9,7 @@ Console.OutputEncoding = Encoding.UTF8;
 var mode = args.Length > 0 ? Enum.Parse<GameManager.ProgramRunMode>(args[0]) : GameManager.ProgramRunMode.Game;
 Scenes.Register(mode);
 Console.WriteLine($"mode {mode}; save file {Path.GetFullPath(PlayerPrefs.FilePath)}");
-Engine.LoadScene(Scenes.Themes[0]);
+Scenes.Start();
 string line;
 while ((line = Console.ReadLine()) != null && Commands.Run(line, Console.Out))
 {

@@ -26,6 +26,14 @@ public static class Scenes
         Engine.Scenes["SkinsWeapon"] = BuildSkinsWeapon;
     }
 
+    /// <summary>Loads the first theme and lets frames pass until the ready screen shows, before any tap.</summary>
+    public static void Start()
+    {
+        Engine.LoadScene(Themes[0]);
+        while (!SingleMono<GameManager>.Instance.InitFinish) Engine.Step();
+        Engine.Step();
+    }
+
     static void BuildGame(int theme)
     {
         Physics2D.gravity = new Vector2(0, -800);

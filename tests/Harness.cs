@@ -32,8 +32,7 @@ public sealed class Game : IDisposable
         TJAds.RewardOutcome = TJ.DevKit.EventType.发放奖励;
         PlayerPrefs.FilePath = save;
         Scenes.Register(mode);
-        Engine.LoadScene(Scenes.Themes[0]);
-        Engine.Run(1);
+        Scenes.Start();
     }
 
     /// <summary>Quits and starts again on the same save.</summary>

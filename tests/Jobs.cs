@@ -178,6 +178,7 @@ public class Jobs
         Assert.InRange(Player.Instance.transform.position.x, before.x - 40, before.x + 40);
         Assert.Equal("Weapon1", Data.curSkinWeapon);
         g.Restart();
+        g.Do("wait 0.2");
         Assert.Equal("Weapon1(Clone)", Player.Instance.name);
         g.Do("click Weapons");
         Assert.Equal("no button SkinTile(Clone)/Button\r\n".TrimEnd(), g.Do("click SkinTile(Clone)/Button 2").Trim());
