@@ -104,10 +104,13 @@ public sealed class Game : IDisposable
         Assert.True(ReliveArea.Instance.gameObject.activeSelf);
     }
 
+    /// <summary>No script may have thrown: the engine would only have logged it.</summary>
     public void Dispose()
     {
         Console.SetOut(console);
+        var errors = Engine.Errors.ToList();
         Engine.Reset();
         File.Delete(save);
+        Assert.Empty(errors);
     }
 }
