@@ -30,7 +30,7 @@ public static class Scenes
     public static void Start()
     {
         Engine.LoadScene(Themes[0]);
-        while (!SingleMono<GameManager>.Instance.InitFinish) Engine.Step();
+        for (int i = 0; i < 300 && !SingleMono<GameManager>.Instance.InitFinish; i++) Engine.Step();
         Engine.Step();
     }
 

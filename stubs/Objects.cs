@@ -24,7 +24,7 @@ namespace UnityEngine
         }
         public static bool operator !=(Object a, Object b) => !(a == b);
         public static implicit operator bool(Object o) => !(o is null) && !o.destroyed;
-        public override bool Equals(object o) => o is Object other ? this == other : o is null && destroyed;
+        public override bool Equals(object o) => ReferenceEquals(this, o) || (o is null && destroyed);
         public override int GetHashCode() => RuntimeHelpers.GetHashCode(this);
 
         public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original);
