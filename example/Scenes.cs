@@ -62,6 +62,7 @@ public static class Scenes
         sky.moveSpeed = new Vector2(0, -100);
         sky.maxDis = -50;
         sky.targets = new[] { Img("Sky0", sky.transform, 360, 640).transform, Img("Sky1", sky.transform, 360, 5640).transform };
+        foreach (var piece in sky.targets) piece.GetComponent<Image>().sprite = Blank(Themes[theme] + "Sky");
 
         var world = Obj("Shock", canvas);
         world.AddComponent<Animator>();

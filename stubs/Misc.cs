@@ -10,7 +10,7 @@ using Newtonsoft.Json.Serialization;
 
 namespace UnityEngine
 {
-    public enum KeyCode { None = 0, Escape = 27, Mouse0 = 323, Mouse1 = 324 }
+    public enum KeyCode { Escape = 27, Mouse0 = 323, Mouse1 = 324 }
 
     public struct Touch
     {

@@ -152,7 +152,7 @@ namespace UnityEngine
             if (a is BoxCollider2D && b is CircleCollider2D)
             {
                 bool hit = Overlap(b, a, out normal, out depth, out point);
-                point += normal * depth;
+                point -= normal * depth;
                 normal = -normal;
                 return hit;
             }

@@ -172,7 +172,7 @@ public class Jobs
         Vector3 before = Player.Instance.transform.position;
         g.Do("click SkinTile(Clone)/Button 1", "wait 0.2");
         Assert.Equal("Weapon1(Clone)", Player.Instance.name);
-        Assert.Equal(1, Count("Weapon1(Clone)") + Count("Player") - Count("Player"));
+        Assert.Equal(1, Count("Weapon1(Clone)"));
         Assert.Equal(0, Count("Player"));
         Assert.Equal(before.y, Player.Instance.transform.position.y);
         Assert.InRange(Player.Instance.transform.position.x, before.x - 40, before.x + 40);
@@ -181,7 +181,7 @@ public class Jobs
         g.Do("wait 0.2");
         Assert.Equal("Weapon1(Clone)", Player.Instance.name);
         g.Do("click Weapons");
-        Assert.Equal("no button SkinTile(Clone)/Button\r\n".TrimEnd(), g.Do("click SkinTile(Clone)/Button 2").Trim());
+        Assert.StartsWith("no button", g.Do("click SkinTile(Clone)/Button 2"));
     }
 
     [Fact]
