@@ -56,7 +56,7 @@ public sealed class Game : IDisposable
     public static int Count(string name) => Commands.Objects().Count(o => o.name == name && o.activeInHierarchy);
     public static bool Shown(string path) => Commands.Find(path)?.activeInHierarchy == true;
 
-    /// <summary>Coins as a save would hold them, loaded by the next start.</summary>
+    /// <summary>Changes the progress, saves it and starts again on that save.</summary>
     public void Save(Action<GameManager.DevelopStr> change)
     {
         change(Data);
