@@ -79,13 +79,14 @@ namespace UnityEngine
                 b.velocity += gravity * b.gravityScale * dt;
                 b.transform.position += (Vector3)(b.velocity * dt);
             }
-            var live = colliders.Where(c => Live(c) && c.enabled && (c.gameObject.GetComponent<Rigidbody2D>() == null || Body(c) != null)).ToList();
+            var live = colliders.Where(c => Live(c) && c.enabled).Select(c => (collider: c, body: Body(c)))
+                .Where(p => p.body != null || p.collider.gameObject.GetComponent<Rigidbody2D>() == null).ToList();
             var now = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < live.Count; i++)
                 for (int j = i + 1; j < live.Count; j++)
                 {
-                    Collider2D a = live[i], c = live[j];
-                    Rigidbody2D ba = Body(a), bc = Body(c);
+                    var (a, ba) = live[i];
+                    var (c, bc) = live[j];
                     if (a.gameObject == c.gameObject || (ba == null && bc == null) || !Live(a) || !Live(c)) continue;
                     if (!Overlap(a, c, out Vector2 normal, out float depth, out Vector2 point)) continue;
                     now.Add((a, c));
