@@ -87,9 +87,10 @@ public static class Commands
                 method.Value.m.Invoke(method.Value.c, null);
                 break;
             case "show" when words.Length == 1:
-                foreach (var go in Objects().Where(go => go.activeInHierarchy))
+                var shown = Objects().Where(go => go.activeInHierarchy).ToList();
+                foreach (var go in shown)
                     if (go.GetComponent<Text>() is Text t && t.enabled) output.WriteLine(PathOf(go) + ": " + t.text.Replace("\n", "\\n"));
-                foreach (var go in Objects().Where(go => go.activeInHierarchy))
+                foreach (var go in shown)
                     if (go.GetComponent<Button>() is Button b && b.enabled && b.interactable) output.WriteLine("[button] " + PathOf(go));
                 return true;
             case "show":
