@@ -94,8 +94,9 @@ public static class Commands
                     if (go.GetComponent<Button>() is Button b && b.enabled && b.interactable) output.WriteLine("[button] " + PathOf(go));
                 return true;
             case "show":
-                var found = Find(words[1]);
-                if (found == null) output.WriteLine("no object " + words[1]);
+                var path = string.Join(" ", words.Skip(1));
+                var found = Find(path);
+                if (found == null) output.WriteLine("no object " + path);
                 else Describe(found, output);
                 return true;
             default:

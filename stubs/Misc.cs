@@ -60,7 +60,6 @@ namespace UnityEngine
     public static class Screen
     {
         public static int width { get; set; } = 720;
-        public static int height { get; set; } = 1280;
     }
 
     /// <summary>Kept in a JSON file: the path is the setting UNITY_SAVE_FILE, or FilePath, or playerprefs.json here.</summary>
@@ -157,8 +156,7 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Method)]
     public class ContextMenu : Attribute
     {
-        public readonly string menuItem;
-        public ContextMenu(string itemName) { menuItem = itemName; }
+        public ContextMenu(string itemName) { }
     }
 
     public class CreateAssetMenuAttribute : Attribute
@@ -187,14 +185,9 @@ namespace UnityEngine
     {
         public float speed = 1f;
         public string lastTrigger;
-        public readonly Dictionary<string, int> triggers = new Dictionary<string, int>();
         public readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
 
-        public void SetTrigger(string name)
-        {
-            lastTrigger = name;
-            triggers[name] = triggers.TryGetValue(name, out int n) ? n + 1 : 1;
-        }
+        public void SetTrigger(string name) => lastTrigger = name;
         public void SetBool(string name, bool value) => bools[name] = value;
         public bool GetBool(string name) => bools.TryGetValue(name, out bool v) && v;
     }

@@ -28,7 +28,6 @@ namespace UnityEngine
         public override int GetHashCode() => RuntimeHelpers.GetHashCode(this);
 
         public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original);
-        public static Object Instantiate(Object original) => Cloner.Clone(original);
 
         /// <summary>Destroys at the end of the frame, or after t seconds of scaled time.</summary>
         public static void Destroy(Object obj, float t = 0f) => Engine.QueueDestroy(obj, t);
@@ -145,7 +144,7 @@ namespace UnityEngine
         public Vector3 up => rotation * Vector3.up;
         public Vector3 right => rotation * Vector3.right;
         public Transform root => parentTransform is null ? this : parentTransform.root;
-        public Transform parent { get => parentTransform; set => SetParent(value); }
+        public Transform parent => parentTransform;
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
 

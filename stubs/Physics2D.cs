@@ -11,11 +11,10 @@ namespace UnityEngine
         public Vector2 velocity;
         public float gravityScale = 1f;
         public bool simulated = true;
-        public float mass = 1f;
 
-        /// <summary>Impulse adds force / mass to the velocity; Force adds force / mass over 0.02 s.</summary>
+        /// <summary>Impulse adds the force to the velocity; Force adds it over 0.02 s (a mass of 1).</summary>
         public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force) =>
-            velocity += force / mass * (mode == ForceMode2D.Impulse ? 1f : 0.02f);
+            velocity += force * (mode == ForceMode2D.Impulse ? 1f : 0.02f);
     }
 
     public class Collider2D : Behaviour
@@ -41,7 +40,6 @@ namespace UnityEngine
     public class Collision2D
     {
         public GameObject gameObject { get; internal set; }
-        public Collider2D collider { get; internal set; }
         public ContactPoint2D[] contacts { get; internal set; }
     }
 
@@ -116,7 +114,6 @@ namespace UnityEngine
         static Collision2D Hit(Collider2D other, Vector2 point) => new Collision2D
         {
             gameObject = other.gameObject,
-            collider = other,
             contacts = new[] { new ContactPoint2D { point = point } },
         };
 

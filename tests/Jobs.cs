@@ -67,7 +67,6 @@ public class Jobs
         g.Do("wait 3.5");
         Assert.Equal(Color.white, Player.Instance.reliveFlashTargets[0].color);
 
-        g.Do("click Continue", "click Start");
         g.Restart();
         g.Do("click Start");
         UntilHit();
@@ -150,7 +149,7 @@ public class Jobs
         Assert.Contains("[ads] rewarded ad", g.Do("click SkinTile(Clone)/Button 1", "wait 0.5"));
         Assert.Equal("Scene1", SceneManager.GetActiveScene().name);
         Assert.Equal(GameManager.GameState.Ready, State);
-        Assert.True(Data.skinStrs[1].Enable);
+        Assert.Equal(1, PlayerPrefs.GetInt("skin1", 0));
         g.Do("click Skins");
         Assert.Equal("使用中", Commands.Objects().Where(o => o.name == "SkinTile(Clone)").ElementAt(1).transform.Find("Button/Text").GetComponent<Text>().text);
         g.Do("click Next", "click Prev", "click Sure", "wait 0.5");
@@ -250,7 +249,9 @@ public class Jobs
         g.Do("click Start");
         g.Play(60, () => Creater.Instance.LevelProcessFact.x > Data.MaxScore);
         UntilHit();
-        g.Do("click GiveUp", "wait 0.1", "click Continue");
+        g.Do("click GiveUp", "wait 0.1");
+        Assert.StartsWith("新纪录!", Text("ScoreMax"));
+        g.Do("click Continue");
         Assert.False(Shown("Marking"));
     }
 

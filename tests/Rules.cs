@@ -128,14 +128,15 @@ public class Rules
         g.Do("menu GameManager SetDaTime");
         g.Restart();
         Assert.Equal(270u, OffLineGot.Instance.add);
-        Data.LastGameDataTime = DateTime.Now.AddSeconds(-30).ToString();
         g.Do("click C");
+        Data.LastGameDataTime = DateTime.Now.AddSeconds(-30).ToString();
+        GameManager.Instance.SaveData(false);
         g.Restart();
         Assert.False(Shown("OffLine"));
     }
 
     [Fact]
-    public void ChangeState_IgnoresResultUnlessPlaying()
+    public void ChangeState_IgnoresResultUnlessPlayingAndAClearResetsTries()
     {
         using var g = new Game();
         GameManager.Instance.ChangeState(GameManager.GameState.Result);
@@ -143,6 +144,11 @@ public class Rules
         Assert.Equal(GameManager.GameState.Ready, State);
         Assert.Equal(0, Data.gamePlayCount);
         Assert.False(Shown("Result"));
+        Data.TryMoreHelp = 2;
+        g.Do("click HelpEnd", "click Start");
+        Creater.Instance.LevelProcessFact.x = Creater.Instance.LevelProcessFact.y;
+        GameManager.Instance.ChangeState(GameManager.GameState.Result);
+        Assert.Equal((1, 0), (Data.gameLevel, Data.TryMoreHelp));
     }
 
     [Fact]
