@@ -37,7 +37,7 @@ public class ADS : SingleMonoDontDestroyOnLoad<ADS>
 
 	public void Show()
 	{
-		this.icon.gameObject.SetActive(false);
+		this.icon.gameObject.SetActive(true);
 	}
 
 	public void Click()

@@ -215,7 +215,8 @@ public class Creater : SingleMono<Creater>
         enabled = true;
         GameManager.DevelopStr d = GameManager.Instance.developData;
         HardLevel = d.GameLevel;
-        LevelProcessFact.y = LevelProcess.y * (1 - (d.TryMoreHelp * 0.15f > 0 ? 0 : (1 + 0.05f * d.TryMoreHelp > 6 ? 6 : d.TryMoreHelp)));
+        // Each failed try since the last clear lowers the target by 5%, counting up to 6 tries.
+        LevelProcessFact.y = LevelProcess.y * (1 - (d.TryMoreHelp > 0 ? 0.05f * (d.TryMoreHelp > 6 ? 6 : d.TryMoreHelp) : 0));
         LevelProcessFact.x = 0;
     }
 

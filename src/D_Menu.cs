@@ -45,12 +45,13 @@ public class D_Menu : MonoBehaviour
 
     /// <summary>
     /// The next cost is the previous cost plus 8^(p*(lv-1)). Example with p 0.035: at lv 1 it adds
-    /// 1, and at lv 31 it adds 8^1.05, about 8.9. The result is truncated to int.
+    /// 1, and at lv 31 it adds 8^1.05, about 8.9. The result is truncated to int
+    /// and held at int.MaxValue.
     /// </summary>
     private int GetCostMoney(int lv, int sourceValue)
     {
         var value = sourceValue + Mathf.Pow(8f, p * (lv - 1));
-        return (int)value;
+        return value >= int.MaxValue ? int.MaxValue : (int)value;
     }
 
     IEnumerator MoneyEnoughCheck()
@@ -73,8 +74,7 @@ public class D_Menu : MonoBehaviour
     void EveryCheck(int lv, int costCur, ulong money, Animator ani, Image image)
     {
         var costX = GetCostMoney(lv, costCur);
-        // The cost is compared as uint against a ulong balance, so a negative cost after overflow
-        // would wrap to a huge value.
+        // The cost is compared as uint against a ulong balance.
         if ((uint)costX <= money)
         {
             ani.SetBool("MoneyEnough", true);
@@ -101,10 +101,10 @@ public class D_Menu : MonoBehaviour
         var moneyCura = GetCostMoney(Level_X, CostMoney_X);
         if (!free)
         {
-            int a = (int)d.Money;
+            long a = (long)d.Money;
             if (a - moneyCura < 0)
             {
-                return moneyCura - a;
+                return (int)(moneyCura - a);
             }
         }
         // The level rises before the next cost is computed, so the displayed price is for the
@@ -124,6 +124,7 @@ public class D_Menu : MonoBehaviour
         else
         {
             Value = (int)valueDeal(Value);
+            ShowNextCost.text = MoneyShow.NumberBigToString(GetCostMoney(Level_X, CostMoney_X));
         }
         ShowValue.text = Value.ToString() + endStr;
         GameManager.Instance.SaveData(true);

@@ -298,23 +298,28 @@ public class GameManager : SingleMonoDontDestroyOnLoad<GameManager>
 		}
 		// From here on, Money and GameLevel writes reach MoneyShow and UnLockManager.
 		this.InitFinish = true;
+		Coroutine load = null;
 		if (this.developData.randomSkin)
 		{
 			GameManager.SkinStr[] value = (from q in this.skinStrs_
 			where q.Enable == true
 			select q).ToArray<GameManager.SkinStr>();
 			// Needs at least one enabled skin.
-			yield return this.RandomSkin(value);
+			yield return load = this.RandomSkin(value);
 		}
 		else if (!string.IsNullOrEmpty(this.developData.curSkin))
 		{
 			GameManager.SkinStr find = this.skinStrs_.FirstOrDefault((GameManager.SkinStr q) => q.sceneName == this.developData.curSkin);
 			if (find != null)
 			{
-				yield return this.SetSkin(find);
+				yield return load = this.SetSkin(find);
 			}
 		}
-		this.ToGameReady();
+		// A theme load has already shown the ready screen.
+		if (load == null)
+		{
+			this.ToGameReady();
+		}
 		DateTime lastTime;
 		if (!string.IsNullOrEmpty(this.developData.LastGameDataTime) && DateTime.TryParse(this.developData.LastGameDataTime, out lastTime))
 		{

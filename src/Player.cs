@@ -407,7 +407,7 @@ public class Player : SingleMono<Player>
             // These are reapplied every frame so the demo keeps its own fire settings while it
             // runs.
             FireDamage = 2;
-            FireSpeed = 1;
+            FireSpeed = 6;
             attackOn = true;
         }
     }
