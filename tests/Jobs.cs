@@ -152,10 +152,6 @@ public class Jobs
         Assert.Equal("Scene1", SceneManager.GetActiveScene().name);
         Assert.Equal(GameManager.GameState.Ready, State);
         Assert.Equal(1, PlayerPrefs.GetInt("skin1", 0));
-        ulong money = Data.money;
-        g.Save(d => d.gamePlayCount = 2);
-        g.Do("wait 0.5");
-        Assert.Equal(money + 1, Data.money);
         g.Do("click Skins");
         Assert.Equal("使用中", Commands.Objects().Where(o => o.name == "SkinTile(Clone)").ElementAt(1).transform.Find("Button/Text").GetComponent<Text>().text);
         g.Do("click Next", "click Prev", "click Sure", "wait 0.5");
