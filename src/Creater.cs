@@ -216,7 +216,7 @@ public class Creater : SingleMono<Creater>
         GameManager.DevelopStr d = GameManager.Instance.developData;
         HardLevel = d.GameLevel;
         // Each failed try since the last clear lowers the target by 5%, counting up to 6 tries.
-        LevelProcessFact.y = LevelProcess.y * (1 - (d.TryMoreHelp > 0 ? 0.05f * (d.TryMoreHelp > 6 ? 6 : d.TryMoreHelp) : 0));
+        LevelProcessFact.y = LevelProcess.y * (1 - 0.05f * (d.TryMoreHelp > 6 ? 6 : d.TryMoreHelp));
         LevelProcessFact.x = 0;
     }
 
