@@ -288,8 +288,8 @@ public static class Scenes
         skins.randomSkinOff = randomOff;
         skins.passWord = Label("PassWord", skins.transform, "", 0, -500);
         Btn("PassWordTry", skins.transform, null, 200, -500, skins.PassWordTry);
-        XXX all = null;
-        all = Btn("All", skins.transform, null, 200, -400, () => all.All()).gameObject.AddComponent<XXX>();
+        UnLockAll all = null;
+        all = Btn("All", skins.transform, null, 200, -400, () => all.All()).gameObject.AddComponent<UnLockAll>();
         var code = skins.gameObject.AddComponent<CodeGiftLocal>();
         code.info = Obj("GiftInfo", skins.transform, 0, 0, false);
         Label("Text", code.info.transform, "");

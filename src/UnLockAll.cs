@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// One-time unlock-all button. It hides itself once the PlayerPrefs key "All" exists.
 /// </summary>
-public class XXX : MonoBehaviour
+public class UnLockAll : MonoBehaviour
 {
     void Awake()
     {
