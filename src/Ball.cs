@@ -104,7 +104,7 @@ public class Ball : MonoBehaviour
 		BeHitEffect();
 		// Compared as signed longs so that a hit bigger than the current number counts as lethal
 		// instead of wrapping around the unsigned subtraction.
-		if ((long)Number - (long)damage <= 0)
+		if ((long)Number - damage <= 0)
 		{
 			if (Level > 1)
 			{

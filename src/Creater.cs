@@ -158,7 +158,7 @@ public class Creater : SingleMono<Creater>
         waring.transform.position = posTarget;
         waring.transform.SetParent(this.transform);
         waring.transform.localScale = new Vector3(posR, 1, 1);
-        waring.gameObject.SetActive(true);
+        waring.SetActive(true);
         // The ball may be destroyed during this wait (for example by ClearBalls), so it is
         // null-checked afterwards.
         yield return new WaitForSeconds(waringTime);
@@ -186,7 +186,7 @@ public class Creater : SingleMono<Creater>
     public Ball CreateIns()
     {
 
-        Ball b = (Instantiate(ballPrefab.gameObject) as GameObject).GetComponent<Ball>();
+        Ball b = Instantiate(ballPrefab).GetComponent<Ball>();
         b.transform.SetParent(transform);
         b.gameObject.SetActive(true);
 

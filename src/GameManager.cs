@@ -333,7 +333,7 @@ public class GameManager : SingleMonoDontDestroyOnLoad<GameManager>
 				// Offline time is capped at 360 minutes and less than a minute pays nothing. For
 				// example, 360 min × 150/100 × 50/100 pays 270.
 				totalMinutes = ((totalMinutes > 360UL) ? 360UL : totalMinutes);
-				uint got = (uint)((float)(totalMinutes * (uint)this.developData.MoneyP) / 100f * (float)(uint)this.developData.OffLineMoneyP / 100f);
+				uint got = (uint)(totalMinutes * (uint)this.developData.MoneyP / 100f * (uint)this.developData.OffLineMoneyP / 100f);
 				SingleMono<OffLineGot>.Instance.Show(got);
 			}
 		}

@@ -63,11 +63,11 @@ public class Gift : MonoBehaviour
         // The text is set on the template before cloning, so the clone carries this amount.
         Text n = MoneyNumber.GetComponentInChildren<Text>(true);
         n.text = "$" + GiveMoney.ToString();
-        GameObject go = Instantiate(MoneyNumber.gameObject) as GameObject;
+        GameObject go = Instantiate(MoneyNumber);
         go.transform.SetParent(transform.parent);
 
         go.transform.position = transform.position;
-        go.gameObject.SetActive(true);
+        go.SetActive(true);
         StartCoroutine(DestroyProcess());
 
 

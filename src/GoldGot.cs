@@ -78,7 +78,7 @@ public class GoldGot : SingleMono<GoldGot>
 				ins.transform.SetParent(base.transform);
 				ins.transform.localScale = Vector3.one;
 				ins.transform.localPosition = Vector3.zero;
-				ins.transform.localRotation = Quaternion.Euler(Vector3.forward * (float)Random.Range(0, 360));
+				ins.transform.localRotation = Quaternion.Euler(Vector3.forward * Random.Range(0, 360));
 				ins.gameObject.SetActive(true);
 				base.StartCoroutine(this.moveProcess(ins.transform, cl && cm));
 				OneWaveIteration++;

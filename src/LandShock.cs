@@ -22,7 +22,7 @@ public class LandShock : MonoBehaviour
 				Ball ball = collision.gameObject.GetComponent<Ball>();
 				// Deals a tenth of the number, truncated. A 25 deals 2; anything under 10 deals
 				// nothing.
-				int num = (int)((float)ball.Number * 0.1f);
+				int num = (int)(ball.Number * 0.1f);
 				if (num > 0)
 				{
 					ball.Damage(num);

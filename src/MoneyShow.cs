@@ -80,35 +80,35 @@ public class MoneyShow : SingleMono<MoneyShow>
         string number = n.ToString();
         if (number.Length > 21)
         {
-            return ((float)n / Mathf.Pow(10, 21)).ToString("0.00") + "B";
+            return (n / Mathf.Pow(10, 21)).ToString("0.00") + "B";
         }
         if (number.Length > 18)
         {
-            return ((float)n / Mathf.Pow(10, 18)).ToString("0.00") + "E";
+            return (n / Mathf.Pow(10, 18)).ToString("0.00") + "E";
         }
         if (number.Length > 15)
         {
-            return ((float)n / Mathf.Pow(10, 15)).ToString("0.00") + "P";
+            return (n / Mathf.Pow(10, 15)).ToString("0.00") + "P";
 
         }
         if (number.Length > 12)
         {
-            return ((float)n / Mathf.Pow(10, 12)).ToString("0.00") + "T";
+            return (n / Mathf.Pow(10, 12)).ToString("0.00") + "T";
 
         }
 
 
         if (number.Length > 9)
         {
-            return ((float)n / Mathf.Pow(10, 9)).ToString("0.00") + "G";
+            return (n / Mathf.Pow(10, 9)).ToString("0.00") + "G";
         }
         if (number.Length > 6)
         {
-            return ((float)n / Mathf.Pow(10, 6)).ToString("0.00") + "M";
+            return (n / Mathf.Pow(10, 6)).ToString("0.00") + "M";
         }
         if (number.Length > 3)
         {
-            return ((float)n / Mathf.Pow(10, 3)).ToString("0.00") + "K";
+            return (n / Mathf.Pow(10, 3)).ToString("0.00") + "K";
         }
         return number;
     }

@@ -18,7 +18,7 @@ public class OffLineGot : SingleMono<OffLineGot>
     void Start()
     {
         // Random.Range with int arguments returns 1 to 3, so X is 2, 4 or 8.
-        X = (uint)Mathf.Pow(2, (float)UnityEngine.Random.Range(1, 4));
+        X = (uint)Mathf.Pow(2, UnityEngine.Random.Range(1, 4));
         X2.GetComponentInChildren<Text>().text = "收入X" + X.ToString();
         // Listeners are added once, in Start, so Start must run before any button press.
         C.onClick.AddListener(() =>
@@ -75,7 +75,7 @@ public class OffLineGot : SingleMono<OffLineGot>
     {
         gameObject.SetActive(true);
         this.add = add;
-        money.text = MoneyShow.NumberBigToString((ulong)add);
+        money.text = MoneyShow.NumberBigToString(add);
         if (SingleMono<GameManager>.Instance.programRunMode == GameManager.ProgramRunMode.Game_Development)
         {
             X2.gameObject.SetActive(false);

@@ -35,7 +35,7 @@ namespace Effect
 				// of a 0.6 s life.
 				mover.During = this.DestroyTime - 0.1f;
 				gameObject.transform.GetComponent<RectTransform>().sizeDelta = Vector2.one * Random.Range(this.BlockSizeRange.x, this.BlockSizeRange.y);
-				gameObject.transform.rotation = Quaternion.Euler(Vector3.forward * (float)Random.Range(0, 180));
+				gameObject.transform.rotation = Quaternion.Euler(Vector3.forward * Random.Range(0, 180));
 				gameObject.transform.localScale = Vector3.one;
 			}
 			Tools.DestroyDelayT(this, this.DestroyTime);

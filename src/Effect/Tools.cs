@@ -32,8 +32,7 @@ namespace Effect
 				rhs = Vector3.right;
 				break;
 			}
-			Vector3 result = Vector3.Lerp(a, rhs, Random.Range(0f, 1f)).normalized;
-			return result;
+			return Vector3.Lerp(a, rhs, Random.Range(0f, 1f)).normalized;
 		}
 
 		/// <summary>
