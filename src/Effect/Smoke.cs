@@ -23,10 +23,10 @@ namespace Effect
 			base.transform.localScale = Vector3.one;
 			for (int i = 0; i < this.BlockCount; i++)
 			{
-				GameObject gameObject = Object.Instantiate<GameObject>(this.BlockPrefab);
-				gameObject.gameObject.SetActive(true);
-				gameObject.transform.SetParent(base.transform);
-				Mover mover = gameObject.AddComponent<Mover>();
+				GameObject block = Object.Instantiate<GameObject>(this.BlockPrefab);
+				block.SetActive(true);
+				block.transform.SetParent(base.transform);
+				Mover mover = block.AddComponent<Mover>();
 				mover.a = base.transform.position;
 				// The distance is a random value between the BlockPosRange bounds, scaled by
 				// SizeHelper.OneLength.
@@ -34,9 +34,9 @@ namespace Effect
 				// Travel ends 0.1 s before destruction. With the defaults, blocks move for 0.5 s
 				// of a 0.6 s life.
 				mover.During = this.DestroyTime - 0.1f;
-				gameObject.transform.GetComponent<RectTransform>().sizeDelta = Vector2.one * Random.Range(this.BlockSizeRange.x, this.BlockSizeRange.y);
-				gameObject.transform.rotation = Quaternion.Euler(Vector3.forward * Random.Range(0, 180));
-				gameObject.transform.localScale = Vector3.one;
+				block.transform.GetComponent<RectTransform>().sizeDelta = Vector2.one * Random.Range(this.BlockSizeRange.x, this.BlockSizeRange.y);
+				block.transform.rotation = Quaternion.Euler(Vector3.forward * Random.Range(0, 180));
+				block.transform.localScale = Vector3.one;
 			}
 			Tools.DestroyDelayT(this, this.DestroyTime);
 		}
