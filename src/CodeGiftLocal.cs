@@ -73,18 +73,18 @@ public class CodeGiftLocal : MonoBehaviour
             giftAward = "已使用该类型礼包";
         }
         //奖励
-        var tem = Instantiate(info);
-        tem.transform.SetParent(Creater.Instance.canvas.transform);
-        tem.SetActive(true);
-        tem.transform.position = transform.position;
-        tem.transform.localScale = Vector3.one;
-        tem.GetComponentInChildren<Text>().text = giftAward;
+        var message = Instantiate(info);
+        message.transform.SetParent(Creater.Instance.canvas.transform);
+        message.SetActive(true);
+        message.transform.position = transform.position;
+        message.transform.localScale = Vector3.one;
+        message.GetComponentInChildren<Text>().text = giftAward;
         // The floating text runs on GameManager because this object is deactivated right below,
         // which would stop its own coroutine.
-        GameManager.Instance.StartCoroutine(process(tem));
+        GameManager.Instance.StartCoroutine(process(message));
         // The message is destroyed after 1 s, before process reaches 0.7 s plus frame time only in
         // unusual cases. Whichever comes first removes it.
-        Destroy(tem, 1);
+        Destroy(message, 1);
 
         gameObject.SetActive(false);
     }

@@ -98,13 +98,13 @@ public class D_Menu : MonoBehaviour
     int DevelopPub(ref int Value, ref int Level_X, ref int CostMoney_X, Text ShowValue, Text ShowNextCost, GetValueUp valueDeal, string endStr, bool free = false)
     {
         var d = GameManager.Instance.developData;
-        var moneyCura = GetCostMoney(Level_X, CostMoney_X);
+        var cost = GetCostMoney(Level_X, CostMoney_X);
         if (!free)
         {
-            long a = (long)d.Money;
-            if (a - moneyCura < 0)
+            long money = (long)d.Money;
+            if (money - cost < 0)
             {
-                return (int)(moneyCura - a);
+                return (int)(cost - money);
             }
         }
         // The level rises before the next cost is computed, so the displayed price is for the
@@ -114,7 +114,7 @@ public class D_Menu : MonoBehaviour
         {
             // Only paid upgrades record the amount spent as the base for the next cost. Free ones
             // leave the cost chain unchanged.
-            CostMoney_X = moneyCura;
+            CostMoney_X = cost;
             d.Money -= (uint)CostMoney_X;
             Value = (int)valueDeal(Value);
             ShowValue.text = Value.ToString() + endStr;
@@ -175,7 +175,7 @@ public class D_Menu : MonoBehaviour
     public void DevelopFireSpeed_(bool free)
     {
         var d = GameManager.Instance.developData;
-        int a = DevelopPub(ref d.FireSpeed, ref d.Level_FireSpeed, ref d.CostMoney_FireSpeed, FireSpeed, MoneyNext_FireSpeed,
+        int shortfall = DevelopPub(ref d.FireSpeed, ref d.Level_FireSpeed, ref d.CostMoney_FireSpeed, FireSpeed, MoneyNext_FireSpeed,
         v =>
         {
             return v + 1;
@@ -184,7 +184,7 @@ public class D_Menu : MonoBehaviour
         var gBtn = Button_FireSpeed.transform.Find("Button").gameObject;
         // Every AD_Internal levels the coin button is hidden and the ad button shown. The ad
         // button appears only if the upgrade just succeeded.
-        gAds.SetActive(a == 0 && d.Level_FireSpeed % d.AD_Internal == 0);
+        gAds.SetActive(shortfall == 0 && d.Level_FireSpeed % d.AD_Internal == 0);
         gBtn.SetActive(d.Level_FireSpeed % d.AD_Internal == 0 ? false : true);
     }
     public void DevelopFireDamage_ByAds()
@@ -216,14 +216,14 @@ public class D_Menu : MonoBehaviour
     public void DevelopFireDamage_(bool free)
     {
         var d = GameManager.Instance.developData;
-        int a = DevelopPub(ref d.FireDamage, ref d.Level_FireDamage, ref d.CostMoney_FireDamage, FireDamage, MoneyNext_FireDamage,
+        int shortfall = DevelopPub(ref d.FireDamage, ref d.Level_FireDamage, ref d.CostMoney_FireDamage, FireDamage, MoneyNext_FireDamage,
         v =>
         {
             return v + 1;
         }, string.Empty, free);
         var gAds = AdsButtons[1].gameObject;
         var gBtn = Button_FireDamage.transform.Find("Button").gameObject;
-        gAds.SetActive(a == 0 && d.Level_FireDamage % d.AD_Internal == 0);
+        gAds.SetActive(shortfall == 0 && d.Level_FireDamage % d.AD_Internal == 0);
         gBtn.SetActive(d.Level_FireDamage % d.AD_Internal == 0 ? false : true);
     }
     public void DevelopMoneyP_ByAds()
@@ -254,14 +254,14 @@ public class D_Menu : MonoBehaviour
     public void DevelopMoneyP_(bool free)
     {
         var d = GameManager.Instance.developData;
-        int a = DevelopPub(ref d.MoneyP, ref d.Level_MoneyP, ref d.CostMoney_MoneyP, MoneyP, MoneyNext_MoneyP,
+        int shortfall = DevelopPub(ref d.MoneyP, ref d.Level_MoneyP, ref d.CostMoney_MoneyP, MoneyP, MoneyNext_MoneyP,
         v =>
         {
             return v + 10;
         }, "%", free);
         var gAds = AdsButtons[2].gameObject;
         var gBtn = Button_MoneyP.transform.Find("Button").gameObject;
-        gAds.SetActive(a == 0 && d.Level_MoneyP % d.AD_Internal == 0);
+        gAds.SetActive(shortfall == 0 && d.Level_MoneyP % d.AD_Internal == 0);
         gBtn.SetActive(d.Level_MoneyP % d.AD_Internal == 0 ? false : true);
     }
 
@@ -294,14 +294,14 @@ public class D_Menu : MonoBehaviour
     public void DevelopOffLineMoneyP_(bool free)
     {
         var d = GameManager.Instance.developData;
-        int a = DevelopPub(ref d.OffLineMoneyP, ref d.Level_OffLineMoneyP, ref d.CostMoney_OffLineMoneyP, OffLineMoneyP, MoneyNext_OffLineMoneyP,
+        int shortfall = DevelopPub(ref d.OffLineMoneyP, ref d.Level_OffLineMoneyP, ref d.CostMoney_OffLineMoneyP, OffLineMoneyP, MoneyNext_OffLineMoneyP,
         v =>
         {
             return v + 10;
         }, "%", free);
         var gAds = AdsButtons[3].gameObject;
         var gBtn = Button_OfflineMoneyP.transform.Find("Button").gameObject;
-        gAds.SetActive(a == 0 && d.Level_OffLineMoneyP % d.AD_Internal == 0);
+        gAds.SetActive(shortfall == 0 && d.Level_OffLineMoneyP % d.AD_Internal == 0);
         gBtn.SetActive(d.Level_OffLineMoneyP % d.AD_Internal == 0 ? false : true);
     }
 

@@ -262,39 +262,39 @@ public class GameManager : SingleMonoDontDestroyOnLoad<GameManager>
 			// Defaults are copied before FromJsonOverwrite replaces the arrays. Only Enable is
 			// carried over, matched by sceneName. Saved names with no match are dropped, and new
 			// entries keep their defaults.
-			GameManager.SkinStr[] skinStrs_ = new GameManager.SkinStr[this.developData.skinStrs.Length];
-			for (int j = 0; j < skinStrs_.Length; j++)
+			GameManager.SkinStr[] skins = new GameManager.SkinStr[this.developData.skinStrs.Length];
+			for (int j = 0; j < skins.Length; j++)
 			{
-				skinStrs_[j] = new GameManager.SkinStr(this.developData.skinStrs[j]);
+				skins[j] = new GameManager.SkinStr(this.developData.skinStrs[j]);
 			}
-			SkinsWeaponStr[] skinsWeaponStrs = new SkinsWeaponStr[SingleMono<SkinsWeapon>.Instance.skinsWeaponStrs.Length];
-			for (int i = 0; i < skinsWeaponStrs.Length; i++)
+			SkinsWeaponStr[] weapons = new SkinsWeaponStr[SingleMono<SkinsWeapon>.Instance.skinsWeaponStrs.Length];
+			for (int i = 0; i < weapons.Length; i++)
 			{
-				skinsWeaponStrs[i] = new SkinsWeaponStr(SingleMono<SkinsWeapon>.Instance.skinsWeaponStrs[i]);
+				weapons[i] = new SkinsWeaponStr(SingleMono<SkinsWeapon>.Instance.skinsWeaponStrs[i]);
 			}
 			JsonUtility.FromJsonOverwrite(s, this.developData);
-			GameManager.SkinStr[] skinStrs = this.developData.skinStrs;
-			for (int k = 0; k < skinStrs.Length; k++)
+			GameManager.SkinStr[] savedSkins = this.developData.skinStrs;
+			for (int k = 0; k < savedSkins.Length; k++)
 			{
-				GameManager.SkinStr item = skinStrs[k];
-				GameManager.SkinStr x = skinStrs_.FirstOrDefault((GameManager.SkinStr q) => q.sceneName == item.sceneName);
-				if (x != null)
+				GameManager.SkinStr item = savedSkins[k];
+				GameManager.SkinStr skin = skins.FirstOrDefault((GameManager.SkinStr q) => q.sceneName == item.sceneName);
+				if (skin != null)
 				{
-					x.Enable = item.Enable;
+					skin.Enable = item.Enable;
 				}
 			}
-			SkinsWeaponStr[] skinsWeaponStrs2 = this.developData.skinsWeaponStrs;
-			for (int l = 0; l < skinsWeaponStrs2.Length; l++)
+			SkinsWeaponStr[] savedWeapons = this.developData.skinsWeaponStrs;
+			for (int l = 0; l < savedWeapons.Length; l++)
 			{
-				SkinsWeaponStr item = skinsWeaponStrs2[l];
-				SkinsWeaponStr y = skinsWeaponStrs.FirstOrDefault((SkinsWeaponStr q) => q.sceneName == item.sceneName);
-				if (y != null)
+				SkinsWeaponStr item = savedWeapons[l];
+				SkinsWeaponStr weapon = weapons.FirstOrDefault((SkinsWeaponStr q) => q.sceneName == item.sceneName);
+				if (weapon != null)
 				{
-					y.Enable = item.Enable;
+					weapon.Enable = item.Enable;
 				}
 			}
-			this.developData.skinStrs = skinStrs_;
-			SingleMono<SkinsWeapon>.Instance.skinsWeaponStrs = skinsWeaponStrs;
+			this.developData.skinStrs = skins;
+			SingleMono<SkinsWeapon>.Instance.skinsWeaponStrs = weapons;
 		}
 		// From here on, Money and GameLevel writes reach MoneyShow and UnLockManager.
 		this.InitFinish = true;

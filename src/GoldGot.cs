@@ -68,19 +68,19 @@ public class GoldGot : SingleMono<GoldGot>
 		{
 			// Only the last coin of the last entry closes the panel. If that entry's count is 0,
 			// nothing closes it.
-			bool cl = ii == this.insStrs.Length - 1;
+			bool lastEntry = ii == this.insStrs.Length - 1;
 			GoldGot.InsStr item = this.insStrs[ii];
 			int i = 0;
 			while (i < item.count)
 			{
-				bool cm = i == item.count - 1;
+				bool lastCoin = i == item.count - 1;
 				Image ins = Object.Instantiate<Image>(item.prefab);
 				ins.transform.SetParent(base.transform);
 				ins.transform.localScale = Vector3.one;
 				ins.transform.localPosition = Vector3.zero;
 				ins.transform.localRotation = Quaternion.Euler(Vector3.forward * Random.Range(0, 360));
 				ins.gameObject.SetActive(true);
-				base.StartCoroutine(this.moveProcess(ins.transform, cl && cm));
+				base.StartCoroutine(this.moveProcess(ins.transform, lastEntry && lastCoin));
 				OneWaveIteration++;
 				// The count is checked after incrementing, so everyWave 10 spawns 11 coins per
 				// frame.

@@ -80,27 +80,26 @@ public class SkinSelect : MonoBehaviour
                 // The first skin's info is shown until a tile is clicked.
                 unlockInfo.text = skins[i].info;
             }
-            GameObject skinIns = GameObject.Instantiate(skinPrefab);
-            skinIns.SetActive(true);
+            GameObject tile = GameObject.Instantiate(skinPrefab);
+            tile.SetActive(true);
             // SetParent keeps the world transform, so the scale is reset to one below.
-            skinIns.transform.SetParent(skinPrefab.transform.parent);
-            // The loop variable i is shared by all closures in a for loop, so index and ip hold
-            // per-tile copies.
+            tile.transform.SetParent(skinPrefab.transform.parent);
+            // The loop variable i is shared by all closures in a for loop, so index holds a
+            // per-tile copy.
             int index = i;
             {
-                Button btn = skinIns.transform.Find("Button").GetComponent<Button>();
-                Text btnText = skinIns.transform.Find("Button/Text").GetComponent<Text>();
-                Image image = skinIns.transform.Find("Image").GetComponent<Image>();
+                Button btn = tile.transform.Find("Button").GetComponent<Button>();
+                Text btnText = tile.transform.Find("Button/Text").GetComponent<Text>();
+                Image image = tile.transform.Find("Image").GetComponent<Image>();
                 image.sprite = skins[i].sprite;
-                int ip = i;
                 var skinInfo = skins[i].info;
                 btn.onClick.AddListener(() =>
                 {
                     unlockInfo.text = skinInfo;
                 });
 
-                skinIns.transform.localScale = Vector3.one;
-                this.skinIns.Add(skinIns);
+                tile.transform.localScale = Vector3.one;
+                skinIns.Add(tile);
                 // Disabled skins show their info text on a button that cannot be pressed.
                 if (!skins[i].Enable)
                 {
@@ -138,7 +137,7 @@ public class SkinSelect : MonoBehaviour
                                 if (PlayerPrefs.GetInt("skin" + index, 0) == 1 || index == 0)
                                 {
                                     GameManager gameMgr = SingleMono<GameManager>.Instance;
-                                    GameManager.SkinStr s = gameMgr.skinStrs_[ip];
+                                    GameManager.SkinStr s = gameMgr.skinStrs_[index];
                                     // Enable is checked again because the click can come long
                                     // after the tile was built.
                                     if (s.Enable)
@@ -156,7 +155,7 @@ public class SkinSelect : MonoBehaviour
                                         // panel is closed.
                                         PlayerPrefs.SetInt("skin" + index, 1);
                                         GameManager gameMgr = SingleMono<GameManager>.Instance;
-                                        GameManager.SkinStr s = gameMgr.skinStrs_[ip];
+                                        GameManager.SkinStr s = gameMgr.skinStrs_[index];
                                         if (s.Enable)
                                         {
                                             gameMgr.SetSkin(s);
@@ -168,7 +167,7 @@ public class SkinSelect : MonoBehaviour
                                     {
                                         PlayerPrefs.SetInt("skin" + index, 1);
                                         GameManager gameMgr = SingleMono<GameManager>.Instance;
-                                        GameManager.SkinStr s = gameMgr.skinStrs_[ip];
+                                        GameManager.SkinStr s = gameMgr.skinStrs_[index];
                                         if (s.Enable)
                                         {
                                             gameMgr.SetSkin(s);
@@ -180,7 +179,7 @@ public class SkinSelect : MonoBehaviour
                                     {
                                         PlayerPrefs.SetInt("skin" + index, 1);
                                         GameManager gameMgr = SingleMono<GameManager>.Instance;
-                                        GameManager.SkinStr s = gameMgr.skinStrs_[ip];
+                                        GameManager.SkinStr s = gameMgr.skinStrs_[index];
                                         if (s.Enable)
                                         {
                                             gameMgr.SetSkin(s);
@@ -195,7 +194,7 @@ public class SkinSelect : MonoBehaviour
                             {
                                 SkinsWeapon skinsWeapon = SingleMono<SkinsWeapon>.Instance;
                                 // Weapon SetSkin ignores disabled skins by itself.
-                                skinsWeapon.SetSkin(skinsWeapon.skinsWeaponStrs[ip]);
+                                skinsWeapon.SetSkin(skinsWeapon.skinsWeaponStrs[index]);
                             }
                         });
 
@@ -273,13 +272,13 @@ public class SkinSelect : MonoBehaviour
     /// </summary>
     private int GetCurSelect()
     {
-        float curIndex = scrollRect.horizontalScrollbar.numberOfSteps;
-        float stepOne = (1.0f / curIndex) * 0.2f;
+        float steps = scrollRect.horizontalScrollbar.numberOfSteps;
+        float tolerance = (1.0f / steps) * 0.2f;
         float curP = scrollRect.horizontalNormalizedPosition;
-        float v = (curIndex - 1) * curP;
+        float v = (steps - 1) * curP;
         for (int i = 0; i < scrollRect.horizontalScrollbar.numberOfSteps; i++)
         {
-            if (Mathf.Abs(v - i) < stepOne)
+            if (Mathf.Abs(v - i) < tolerance)
             {
                 return i;
             }

@@ -11,28 +11,28 @@ namespace Effect
 		/// </summary>
 		public static Vector3 RandomDir()
 		{
-			Vector3 a;
-			Vector3 rhs = a = Vector3.right;
+			Vector3 from;
+			Vector3 to = from = Vector3.right;
 			switch (Random.Range(1, 5))
 			{
 			case 1:
-				a = Vector3.right;
-				rhs = Vector3.up;
+				from = Vector3.right;
+				to = Vector3.up;
 				break;
 			case 2:
-				a = Vector3.up;
-				rhs = Vector3.left;
+				from = Vector3.up;
+				to = Vector3.left;
 				break;
 			case 3:
-				a = Vector3.left;
-				rhs = Vector3.down;
+				from = Vector3.left;
+				to = Vector3.down;
 				break;
 			case 4:
-				a = Vector3.down;
-				rhs = Vector3.right;
+				from = Vector3.down;
+				to = Vector3.right;
 				break;
 			}
-			return Vector3.Lerp(a, rhs, Random.Range(0f, 1f)).normalized;
+			return Vector3.Lerp(from, to, Random.Range(0f, 1f)).normalized;
 		}
 
 		/// <summary>
