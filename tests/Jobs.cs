@@ -8,11 +8,11 @@ using Xunit;
 using static Game;
 using Mode = GameManager.ProgramRunMode;
 
-/// <summary>One test a job of ../shared/jobs.md, through the start's scenes and commands.</summary>
+/// <summary>One test for each thing a player or the editor does, through the start's scenes and commands.</summary>
 public class Jobs
 {
     [Fact]
-    public void J1_StartAndReadyScreen()
+    public void StartAndReadyScreen()
     {
         using var g = new Game();
         string screen = g.Do("wait 2", "show");
@@ -27,7 +27,7 @@ public class Jobs
     }
 
     [Fact]
-    public void J2_PlayAndClearALevel()
+    public void PlayAndClearALevel()
     {
         using var g = new Game();
         g.Do("click HelpEnd", "click Start", "wait 0.2");
@@ -50,7 +50,7 @@ public class Jobs
     }
 
     [Fact]
-    public void J3_DieReviveOrGiveUp()
+    public void DieReviveOrGiveUp()
     {
         using var g = new Game();
         g.Do("click HelpEnd", "click Start");
@@ -80,7 +80,7 @@ public class Jobs
     }
 
     [Fact]
-    public void J4_UpgradeWithCoins()
+    public void UpgradeWithCoins()
     {
         using var g = new Game();
         g.Save(d => d.money = 17);
@@ -103,7 +103,7 @@ public class Jobs
     }
 
     [Fact]
-    public void J5_UpgradeByAd()
+    public void UpgradeByAd()
     {
         foreach (var mode in new[] { Mode.Game, Mode.Game_Development })
         {
@@ -120,7 +120,7 @@ public class Jobs
     }
 
     [Fact]
-    public void J6_OfflineEarnings()
+    public void OfflineEarnings()
     {
         using var g = new Game();
         g.Do("menu GameManager SetDaTime");
@@ -141,7 +141,7 @@ public class Jobs
     }
 
     [Fact]
-    public void J7_Themes()
+    public void Themes()
     {
         using var g = new Game();
         g.Save(d => d.skinStrs[1].Enable = true);
@@ -164,7 +164,7 @@ public class Jobs
     }
 
     [Fact]
-    public void J8_WeaponSkins()
+    public void WeaponSkins()
     {
         using var g = new Game();
         g.Save(d => SkinsWeapon.Instance.skinsWeaponStrs[1].Enable = true);
@@ -186,7 +186,7 @@ public class Jobs
     }
 
     [Fact]
-    public void J9_UnlocksByProgress()
+    public void UnlocksByProgress()
     {
         using var g = new Game();
         g.Do("click HelpEnd", "click Start");
@@ -206,7 +206,7 @@ public class Jobs
     }
 
     [Fact]
-    public void J10_GiftCodes()
+    public void GiftCodes()
     {
         using var g = new Game();
         g.Do("click Skins", "type PassWord GIFTA12345", "click PassWordTry");
@@ -220,7 +220,7 @@ public class Jobs
     }
 
     [Fact]
-    public void J11_UnlockAll()
+    public void UnlockAll()
     {
         using var g = new Game();
         g.Do("click Skins", "click All");
@@ -234,7 +234,7 @@ public class Jobs
     }
 
     [Fact]
-    public void J12_Rating()
+    public void Rating()
     {
         using var g = new Game();
         g.Save(d => d.gamePlayCount = 3);
@@ -258,7 +258,7 @@ public class Jobs
     }
 
     [Fact]
-    public void J13_Sound()
+    public void Sound()
     {
         using var g = new Game();
         g.Do("click VoiceOn");
@@ -275,7 +275,7 @@ public class Jobs
     }
 
     [Fact]
-    public void J14_NewPlayer()
+    public void NewPlayer()
     {
         using var g = new Game();
         Assert.True(Shown("Help"));
@@ -290,7 +290,7 @@ public class Jobs
     }
 
     [Fact]
-    public void J15_CoinsAndScore()
+    public void CoinsAndScore()
     {
         using var g = new Game();
         g.Save(d => d.money = 1500);
@@ -310,7 +310,7 @@ public class Jobs
     }
 
     [Fact]
-    public void J16_Ads()
+    public void Ads()
     {
         using var g = new Game(Mode.Game_SDKFunc);
         Assert.Contains("[ads] banner shown", g.Do("click HelpEnd", "click Start"));
@@ -328,7 +328,7 @@ public class Jobs
     }
 
     [Fact]
-    public void J17_EditorMenus()
+    public void EditorMenus()
     {
         using var g = new Game();
         g.Do("menu Creater SetHardLevel");
@@ -342,7 +342,7 @@ public class Jobs
     }
 
     [Fact]
-    public void J18_Effects()
+    public void Effects()
     {
         using var g = new Game();
         var shock = ShockManager.Instance.GetComponent<Animator>();

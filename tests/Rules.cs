@@ -6,7 +6,7 @@ using Xunit;
 using static Game;
 using Mode = GameManager.ProgramRunMode;
 
-/// <summary>The rules that the jobs rest on, related cases grouped.</summary>
+/// <summary>The rules that the game rests on, related cases grouped.</summary>
 public class Rules
 {
     [Fact]
