@@ -23,7 +23,7 @@ public class UnLockAll : MonoBehaviour
         var skins = SingleMono<GameManager>.Instance.developData.skinStrs;
         foreach (var item in skins)
         {
-            SingleMono<UnLockManager>.Instance.CheckSkinOn((SkinBase)item);
+            SingleMono<UnLockManager>.Instance.CheckSkinOn(item);
         }
         var weaponSkin = SingleMono<SkinsWeapon>.Instance.skinsWeaponStrs;
         foreach (var item in weaponSkin)
