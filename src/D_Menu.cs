@@ -118,15 +118,13 @@ public class D_Menu : MonoBehaviour
             d.Money -= (uint)CostMoney_X;
             Value = (int)valueDeal(Value);
             ShowValue.text = Value.ToString() + endStr;
-            var costNext = GetCostMoney(Level_X, CostMoney_X);
-            ShowNextCost.text = MoneyShow.NumberBigToString(costNext);
         }
         else
         {
             Value = (int)valueDeal(Value);
-            ShowNextCost.text = MoneyShow.NumberBigToString(GetCostMoney(Level_X, CostMoney_X));
         }
         ShowValue.text = Value.ToString() + endStr;
+        ShowNextCost.text = MoneyShow.NumberBigToString(GetCostMoney(Level_X, CostMoney_X));
         GameManager.Instance.SaveData(true);
         return 0;
     }
